@@ -81,10 +81,10 @@ public class TestComponent : MonoBehaviour
                 (float)pose.Position.Z
             );
             ghost.transform.rotation = new Quaternion(
-                (float)pose.Rotation.W,
                 (float)pose.Rotation.X,
                 (float)pose.Rotation.Y,
-                (float)pose.Rotation.Z
+                (float)pose.Rotation.Z,
+                (float)pose.Rotation.W
             );
             ghostCam = ghost.AddComponent<Camera>();
 
@@ -140,10 +140,10 @@ public class TestComponent : MonoBehaviour
                     (float)pose.Position.Z
                 );
                 ghost.transform.rotation = new Quaternion(
-                    (float)pose.Rotation.W,
                     (float)pose.Rotation.X,
                     (float)pose.Rotation.Y,
-                    (float)pose.Rotation.Z
+                    (float)pose.Rotation.Z,
+                    (float)pose.Rotation.W
                 );
             }
             if (ghostRenderer != null && ghostTex != null)
