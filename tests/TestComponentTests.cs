@@ -20,10 +20,11 @@ public class TestComponentTests
     {
         Call("Start");
         Assert.Equal(new Pose(new(0, 0, 0), new(0.75, 0.5, 0.25, 0.125)), server.Pose);
+        Transform ghost = Field<GameObject>("ghost").transform;
+        Assert.Equal(new(0.5f, 0.25f, 0.125f, 0.75f), ghost.rotation);
 
         server.Pose = new(new(4, 5, 6), new(0.5, 0.125, 0.25, 0.75));
         Call("Update");
-        Transform ghost = Field<GameObject>("ghost").transform;
         Assert.Equal(new(4, 5, 6), ghost.position);
         Assert.Equal(new(0.125f, 0.25f, 0.75f, 0.5f), ghost.rotation);
         Assert.Equal(1u, Field<Texture>("ghostTex").updateCount);

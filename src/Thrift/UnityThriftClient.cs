@@ -8,7 +8,6 @@ public static class UnityThriftClient
 {
     private static readonly Dictionary<Type, TBaseClient> clients = new();
 
-    // Calls connect, so that a missing service fails a call.
     public static T Get<T>() where T : TBaseClient
     {
         if (!clients.TryGetValue(typeof(T), out TBaseClient? client))
