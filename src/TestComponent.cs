@@ -98,13 +98,13 @@ public class TestComponent : MonoBehaviour
             ghostCam.forceIntoRenderTexture = true;
             ghostCam.targetTexture = ghostRenderer;
 
-            // This 2x2 texture exists only to reach Unity's native D3D11 texture, whose device
+            // This 2x2 texture exists only to borrow Unity's native D3D11 texture, whose device
             // opens the shared handle below.
             Texture2D temp = new(2, 2);
 
-            using (SharpDX.Direct3D11.Texture2D primary = new(temp.GetNativeTexturePtr()))
+            SharpDX.Direct3D11.Texture2D primary = new(temp.GetNativeTexturePtr());
             {
-                SharpDX.Direct3D11.Device device = primary.Device;
+                using SharpDX.Direct3D11.Device device = primary.Device;
                 IntPtr sharedHandle = new(sharedTex.Handle);
 
                 // Opening the handle on Unity's own device lets the external texture wrap the
