@@ -120,7 +120,6 @@ public class TestComponent : MonoBehaviour
                 );
             }
             Destroy(temp);
-            temp = null;
         }
         else
         {
