@@ -12,7 +12,7 @@ public class TestComponent : MonoBehaviour
 {
     private GameObject? ghost;
     private Camera? ghostCam;
-    private RenderTexture? ghostRenderer;
+    private RenderTexture? ghostRenderTexture;
 
     private void Start()
     {
@@ -89,14 +89,14 @@ public class TestComponent : MonoBehaviour
             ghostCam = ghost.AddComponent<Camera>();
 
             // Same size as the shared texture, which Graphics.CopyTexture requires.
-            ghostRenderer = new RenderTexture(
+            ghostRenderTexture = new RenderTexture(
                 sharedTex.Width, sharedTex.Height,
                 0,
                 RenderTextureFormat.ARGB32,
                 RenderTextureReadWrite.Default
             );
             ghostCam.forceIntoRenderTexture = true;
-            ghostCam.targetTexture = ghostRenderer;
+            ghostCam.targetTexture = ghostRenderTexture;
 
             // This 2x2 texture exists only to borrow Unity's native D3D11 texture, whose device
             // opens the shared handle below.
@@ -145,18 +145,18 @@ public class TestComponent : MonoBehaviour
                     (float)pose.Rotation.W
                 );
             }
-            if (ghostRenderer != null && ghostTex != null)
+            if (ghostRenderTexture != null && ghostTex != null)
             {
                 // Pushes this frame's ghost render into the shared texture, only after a
                 // successful sync.
-                Graphics.CopyTexture(ghostRenderer, ghostTex);
+                Graphics.CopyTexture(ghostRenderTexture, ghostTex);
             }
         } else {
             // A single failed sync ends everything; the shader view is released before the texture
             // it was created from, and fields are nulled so the checks above skip them.
             Debug.LogError("No valid return from server!");
-            Destroy(ghostRenderer);
-            ghostRenderer = null;
+            Destroy(ghostRenderTexture);
+            ghostRenderTexture = null;
             Destroy(ghost);
             ghost = null;
             ghostCam = null;
